@@ -41,21 +41,21 @@ namespace DeviceStandIn
             answer[0] = 0x01;
             answer[1] = 1;
             answer[2] = 0x15;
-            if (packet[63] == Xor(packet))
-            {
-                using (FileStream file = new FileStream(device.FilePath, FileMode.Append))
-                {
-                    file.Write(packet, 2, packet[1]);
-                }
-                answer[2] = 0xBB;
-            }
-            answer[63] = Xor(answer);
             lock (answers)
             {
                 if (closed)
                 {
                     throw new ObjectDisposedException("Closed", (Exception)null);
                 }
+                if (packet[63] == Xor(packet))
+                {
+                    using (FileStream file = new FileStream(device.FilePath, FileMode.Append))
+                    {
+                        file.Write(packet, 2, packet[1]);
+                    }
+                    answer[2] = 0xBB;
+                }
+                answer[63] = Xor(answer);
                 answers.Enqueue(answer);
                 Monitor.PulseAll(answers);
             }
