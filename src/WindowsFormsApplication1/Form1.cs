@@ -37,6 +37,7 @@ namespace WindowsFormsApplication1
         OpenFileDialog SelectFileDialog = new OpenFileDialog();
 
         private string hidstr = "";
+        private int delay = 0;
 
         public Form1()
         {
@@ -185,7 +186,11 @@ namespace WindowsFormsApplication1
             {
 
                 hidstr = this.cbo_hidlist.Text;
-                
+                if (!Int32.TryParse(this.textBox_delay.Text, out delay) || delay < 0)
+                {
+                    SetInfoSafe("Delay error!");
+                    return;
+                }
                 StartWork();
             }
             else
@@ -198,6 +203,7 @@ namespace WindowsFormsApplication1
         public void button_FileOpen_Click(object sender, EventArgs e)
         {
             SelectFileDialog.Filter = "All files (*.*)|*.*|bin files (*.bin)|*.bin";//设置可以打开的文件类型为bin
+            SelectFileDialog.FileOk -= new System.ComponentModel.CancelEventHandler(SelectFileDialogOK);
             SelectFileDialog.FileOk += new System.ComponentModel.CancelEventHandler(SelectFileDialogOK);
             SelectFileDialog.ShowDialog();//显示打开文件窗口，
         }
@@ -251,12 +257,13 @@ namespace WindowsFormsApplication1
                     if (state.buffer[63] != sum)
                     {
                         Console.WriteLine("(state.buffer[63] != sum");
-                        return;
                     }
-
-                    for (int i = 0; i < state.buffer[1]; i++)
+                    else
                     {
-                        PushOne(state.buffer[i + 2]);
+                        for (int i = 0; i < state.buffer[1]; i++)
+                        {
+                            PushOne(state.buffer[i + 2]);
+                        }
                     }
                 }
             }
@@ -460,9 +467,9 @@ namespace WindowsFormsApplication1
                 // 61-byte chunk of a 150-byte file this shows 61*100/150 = 40.
                 SetValueSafe((pos * 100) / len);
                 display_cnt++;
-                // The per-packet pause in milliseconds comes from the Delay box, which must hold
-                // an integer or Parse throws on the worker thread.
-                Thread.Sleep(Int32.Parse(this.textBox_delay.Text));
+                // The per-packet pause in milliseconds is the Delay box's value, read when Start
+                // is clicked.
+                Thread.Sleep(delay);
 
             }// End of while.
 
@@ -539,10 +546,15 @@ namespace WindowsFormsApplication1
                             {
                                 comports.Add((string)rk6.GetValue("PortName"));
                             }
+                            rk6.Close();
+                            rk5.Close();
                         }
+                        rk4.Close();
                     }
                 }
+                rk3.Close();
            }
+            rk2.Close();
             return comports;
         }
 
@@ -583,6 +595,7 @@ namespace WindowsFormsApplication1
         private void flushDev()
         {
             IEnumerable<HidDevice> deviceList1 = new HidDeviceLoader().GetDevices();
+            string selected = cbo_hidlist.Text;
             cbo_hidlist.Items.Clear();
             foreach (var d in deviceList1)
             {
@@ -595,6 +608,11 @@ namespace WindowsFormsApplication1
                     cbo_hidlist.Items.Add(str);
                     cbo_hidlist.SelectedIndex = 0;
                 }
+            }
+            // A device that was selected and is still present stays selected.
+            if (cbo_hidlist.Items.Contains(selected))
+            {
+                cbo_hidlist.SelectedItem = selected;
             }
         }
         
@@ -624,7 +642,7 @@ namespace WindowsFormsApplication1
             byte[] cmdbyte = new byte[] { 0x02, 0x5A, 0x5A, 0xA5, 0xA5, 0x03, 0x01 };
             // A name starting with "COM" selects the serial path, and anything else goes to the
             // HID path. RespToUsb and RespACKToUsb apply the same test to the combo text.
-            if (hidstr[0] == 'C' && hidstr[1] == 'O' && hidstr[2] == 'M')
+            if (hidstr.Length >= 3 && hidstr[0] == 'C' && hidstr[1] == 'O' && hidstr[2] == 'M')
             {
                 try
                 {
@@ -705,8 +723,10 @@ namespace WindowsFormsApplication1
                         MessageBox.Show("Open device error!");
                     }
                 }
-                catch
-                { }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.ToString());
+                }
             }
             SetInfoSafe("Please select file");
         }
@@ -716,7 +736,7 @@ namespace WindowsFormsApplication1
         {
             HidDevice device = null;
 
-            if (GetPath().Length == 0)
+            if (!File.Exists(GetPath()))
             {
                 SetInfoSafe("pls open the file");
             }

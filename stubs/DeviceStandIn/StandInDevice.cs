@@ -8,6 +8,8 @@ namespace DeviceStandIn
     public class StandInDevice : HidDevice
     {
         public readonly string FilePath;
+        // How many of the next answers go out after a report with a wrong checksum, as line noise would.
+        public int BadReports = 0;
 
         public StandInDevice(string filePath)
         {
@@ -31,11 +33,15 @@ namespace DeviceStandIn
         }
 
         // DeviceList.Local has only a private setter: this is the one place that reaches into HidSharp.
+        // A null path leaves the list empty, as with no device plugged in.
         public static StandInDevice Install(string filePath)
         {
             StandInDevice device = new StandInDevice(filePath);
             FilteredDeviceList list = new FilteredDeviceList();
-            list.Add(device);
+            if (filePath != null)
+            {
+                list.Add(device);
+            }
             typeof(DeviceList).GetProperty("Local", BindingFlags.Public | BindingFlags.Static).SetValue(null, list, null);
             return device;
         }

@@ -56,6 +56,13 @@ namespace DeviceStandIn
                     answer[2] = 0xBB;
                 }
                 answer[63] = Xor(answer);
+                if (device.BadReports > 0)
+                {
+                    device.BadReports--;
+                    byte[] bad = (byte[])answer.Clone();
+                    bad[63] ^= 0xFF;
+                    answers.Enqueue(bad);
+                }
                 answers.Enqueue(answer);
                 Monitor.PulseAll(answers);
             }

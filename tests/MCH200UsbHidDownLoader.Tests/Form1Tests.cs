@@ -19,11 +19,12 @@ namespace MCH200UsbHidDownLoader.Tests
     {
         private readonly string devicePath = Path.GetTempFileName();
         private readonly Form1 form;
+        private readonly StandInDevice device;
 
         public Form1Tests()
         {
             File.Delete(devicePath);
-            StandInDevice.Install(devicePath);
+            device = StandInDevice.Install(devicePath);
             form = new Form1();
         }
 
@@ -51,6 +52,26 @@ namespace MCH200UsbHidDownLoader.Tests
             Call("SelectFileDialogOK", dialog, new CancelEventArgs());
         }
 
+        // Clicks with a timer that closes each message box the click shows, and counts them.
+        private int ClickClosingMessageBoxes(string method)
+        {
+            int shown = 0;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 100;
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+                {
+                    shown++;
+                    box.Close();
+                }
+            };
+            timer.Start();
+            Call(method, null, EventArgs.Empty);
+            timer.Dispose();
+            return shown;
+        }
+
         private byte[] Received()
         {
             return File.Exists(devicePath) ? File.ReadAllBytes(devicePath) : new byte[0];
@@ -74,6 +95,14 @@ namespace MCH200UsbHidDownLoader.Tests
         }
 
         [Fact]
+        public void OpenDevWithNoDeviceShowsTheError()
+        {
+            StandInDevice.Install(null);
+            Assert.Equal(1, ClickClosingMessageBoxes("button_OpenDev_Click"));
+            Assert.Equal("", Control<ComboBox>("cbo_hidlist").Text);
+        }
+
+        [Fact]
         public void ChosenFileIsShownAndSetsLibraryMode()
         {
             string path = Path.Combine(Path.GetTempPath(), "prt_lcd.bin");
@@ -93,8 +122,10 @@ namespace MCH200UsbHidDownLoader.Tests
             string path = Path.GetTempFileName();
             File.WriteAllBytes(path, firmware);
             ChooseFile(path);
+            // A report with a wrong checksum before the header's answer is skipped, not the end of reading.
+            device.BadReports = 1;
             form.button_download_Click(null, EventArgs.Empty);
-            form.WorkThread.Join();
+            Assert.True(form.WorkThread.Join(10000));
             File.Delete(path);
 
             byte sum = firmware.Aggregate((byte)0, (s, b) => (byte)(s ^ b));
@@ -111,6 +142,22 @@ namespace MCH200UsbHidDownLoader.Tests
             form.button_download_Click(null, EventArgs.Empty);
             form.WorkThread.Join();
             Assert.Equal("pls open the file", form.textBox_FormInfo.Text);
+            // A path typed into the box that names no file gets the same answer.
+            ChooseFile(Path.Combine(Path.GetTempPath(), "missing.bin"));
+            form.button_download_Click(null, EventArgs.Empty);
+            form.WorkThread.Join();
+            Assert.Equal("pls open the file", form.textBox_FormInfo.Text);
+        }
+
+        [Fact]
+        public void StartWithNonNumericDelayDoesNotStart()
+        {
+            ChooseFile(Path.Combine(Path.GetTempPath(), "main.bin"));
+            Control<TextBox>("textBox_delay").Text = "5abc";
+            form.button_download_Click(null, EventArgs.Empty);
+            Assert.Null(form.WorkThread);
+            Assert.Equal("Delay error!", form.textBox_FormInfo.Text);
+            Assert.Equal("Start", form.GetButton());
         }
 
         [Fact]
