@@ -271,12 +271,12 @@ namespace WindowsFormsApplication1
             {
                 // A closed stream ends the read chain here without re-arming it. An "Operation
                 // failed early" error is treated as the device being removed.
-                if (e.Message.ToString().Contains("Operation failed early"))
+                if (e.Message.Contains("Operation failed early"))
                 {
                     MessageBox.Show("The device was ejected!");
                     WorkFlag = false;
                 }
-                else if (e.Message.ToString().Contains("Closed"))
+                else if (e.Message.Contains("Closed"))
                 {
                     return;
                 }
@@ -432,7 +432,7 @@ namespace WindowsFormsApplication1
                     string show_str;
                     // The 200 is a count of polling rounds of about 1 ms each, not an exact
                     // timeout.
-                    if (ReadDataFromHid(recvbyte, 1, Int32.Parse("200")) == 0)
+                    if (ReadDataFromHid(recvbyte, 1, 200) == 0)
                     {
                         SetInfoSafe("Receive outtime,resend...");
                         continue;
@@ -662,16 +662,16 @@ namespace WindowsFormsApplication1
                     // then a single ACK, with 200 ms between steps. After that, 2 s is allowed for
                     // the device to re-enumerate in its bootloader.
                     this.RespToUsb(gHidStream, cmdbyte, 7);
-                    System.Threading.Thread.Sleep(Int32.Parse("200"));
+                    System.Threading.Thread.Sleep(200);
                     this.RespToUsb(gHidStream, cmdbyte, 7);
-                    System.Threading.Thread.Sleep(Int32.Parse("200"));
+                    System.Threading.Thread.Sleep(200);
                     this.RespToUsb(gHidStream, cmdbyte, 7);
-                    System.Threading.Thread.Sleep(Int32.Parse("200"));
+                    System.Threading.Thread.Sleep(200);
                     this.RespToUsb(gHidStream, pkeybyte, 4);
-                    System.Threading.Thread.Sleep(Int32.Parse("200"));
+                    System.Threading.Thread.Sleep(200);
                     this.RespACKToUsb();
 
-                    System.Threading.Thread.Sleep(Int32.Parse("2000"));
+                    System.Threading.Thread.Sleep(2000);
                     SetInfoSafe("Into Bootloader");
                     try
                     {
@@ -706,15 +706,15 @@ namespace WindowsFormsApplication1
                     {
                         SetInfoSafe("Opening device...");
                         this.RespToUsb(gHidStream,cmdbyte,7);
-                        System.Threading.Thread.Sleep(Int32.Parse("200"));
+                        System.Threading.Thread.Sleep(200);
                         this.RespToUsb(gHidStream, cmdbyte, 7);
-                        System.Threading.Thread.Sleep(Int32.Parse("200"));
+                        System.Threading.Thread.Sleep(200);
                         this.RespToUsb(gHidStream, cmdbyte, 7);
-                        System.Threading.Thread.Sleep(Int32.Parse("200"));
+                        System.Threading.Thread.Sleep(200);
                         this.RespToUsb(gHidStream, pkeybyte, 4);
-                        System.Threading.Thread.Sleep(Int32.Parse("200"));
+                        System.Threading.Thread.Sleep(200);
                         this.RespACKToUsb();
-                        System.Threading.Thread.Sleep(Int32.Parse("2000"));
+                        System.Threading.Thread.Sleep(2000);
 
                         SetInfoSafe("Into Bootloader");
                     }
@@ -749,7 +749,7 @@ namespace WindowsFormsApplication1
                     // hidstr is expected in the "vid-pid-version-serial" hex form built by
                     // flushDev. Only the first three fields are parsed, and the serial is passed
                     // as empty.
-                    string[] input = this.hidstr.ToString().Split('-');
+                    string[] input = this.hidstr.Split('-');
                     int DevVid= Convert.ToInt16(input[0], 16);
                     int DevPid = Convert.ToInt16(input[1], 16);
                     int DevVer = Convert.ToInt16(input[2], 16);
@@ -772,7 +772,7 @@ namespace WindowsFormsApplication1
                 {
                     string show_str;
                     //////////////读文件 Start////////////
-                    System.IO.FileStream fstream = new System.IO.FileStream(@GetPath(), System.IO.FileMode.Open);
+                    System.IO.FileStream fstream = new System.IO.FileStream(GetPath(), System.IO.FileMode.Open);
                     fstream.Seek(0, SeekOrigin.Begin);
                     System.IO.BinaryReader reader = new System.IO.BinaryReader(fstream);//把得到的文件放进一个二进制的读文件中
                     int flen = (int)(fstream.Length);
