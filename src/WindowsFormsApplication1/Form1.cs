@@ -345,20 +345,18 @@ namespace WindowsFormsApplication1
         private void RespToUsb(HidStream hidstream,byte[] datas,int len)
         {
             byte[] tempbuff = new byte[MAX_BUFF_SIZE];
-            byte[] readbuff = new byte[MAX_BUFF_SIZE * 2];
-            int datalen = len;
             Array.Copy(datas, 0, tempbuff, 0, len);
 
            
             // The combo text must have at least three characters, or the indexing throws.
             if (this.cbo_hidlist.Text[0] == 'C' && this.cbo_hidlist.Text[1] == 'O' && this.cbo_hidlist.Text[2] == 'M')
             {
-                comport.Write(tempbuff, 0, datalen);
+                comport.Write(tempbuff, 0, len);
                 
             }
             else
             {
-                myHid.ControlTransfer(tempbuff, datalen);
+                myHid.ControlTransfer(tempbuff, len);
             }
         }
         //返回Ack给USB主体
@@ -386,7 +384,6 @@ namespace WindowsFormsApplication1
 
             int sendlen = 61;
             byte[] tempbuff = new byte[64];
-            int display_cnt = 0;
 
 
             while (true)
@@ -466,7 +463,6 @@ namespace WindowsFormsApplication1
                 // len is never zero here because the elen check returns first. After the first
                 // 61-byte chunk of a 150-byte file this shows 61*100/150 = 40.
                 SetValueSafe((pos * 100) / len);
-                display_cnt++;
                 // The per-packet pause in milliseconds is the Delay box's value, read when Start
                 // is clicked.
                 Thread.Sleep(delay);
