@@ -284,10 +284,10 @@ namespace WindowsFormsApplication1
             //重复读
             try
             {
-                Array.Clear(state.buffer, 0, 512);
+                Array.Clear(state.buffer, 0, StateObject.BUFFSIZE);
                 // Each completed read re-arms the next one, so the callback keeps running on the
                 // stream until it fails or is closed.
-                hidstream.BeginRead(state.buffer, 0, 512, new AsyncCallback(ReadCallBack), state);
+                hidstream.BeginRead(state.buffer, 0, StateObject.BUFFSIZE, new AsyncCallback(ReadCallBack), state);
             }
             catch (Exception e)
             {
@@ -476,7 +476,7 @@ namespace WindowsFormsApplication1
         {
             // The ring holds at most 1023 bytes. When it is full, both indices are reset, so the
             // new byte and every unread byte are dropped.
-            if (RecvEnd == RecvTop - 1 || (RecvTop == 0 && RecvEnd == 1023))
+            if (RecvEnd == RecvTop - 1 || (RecvTop == 0 && RecvEnd == RECVMAXBUFFSIZE - 1))
             {
                 RecvTop = 0;
                 RecvEnd = 0;
@@ -595,7 +595,7 @@ namespace WindowsFormsApplication1
             cbo_hidlist.Items.Clear();
             foreach (var d in deviceList1)
             {
-                if ((d.ProductID == DEVICE_PID && d.VendorID == DEVICE_VID) || (d.ProductID == 8219 && d.VendorID == 0x6352) || (d.ProductID == 8240 && d.VendorID == 0x0ACD))
+                if ((d.ProductID == DEVICE_PID && d.VendorID == DEVICE_VID) || (d.ProductID == 0x201C && d.VendorID == 0x6352))
                 {
                     // Each entry is 4-digit lowercase hex, for example VendorID 0x0ACD, ProductID
                     // 0x2030 and version 0x0200 give "0acd-2030-0200-" followed by the serial.
@@ -790,7 +790,7 @@ namespace WindowsFormsApplication1
 
                      StateObject state = new StateObject();
                      state.hidstream = gHidStream;
-                     gHidStream.BeginRead(state.buffer, 0, 512, new AsyncCallback(ReadCallBack), state);
+                     gHidStream.BeginRead(state.buffer, 0, StateObject.BUFFSIZE, new AsyncCallback(ReadCallBack), state);
                      // This empties the ring before the header is sent, so no stale bytes are
                      // taken as the header's reply.
                      UsbRecvReset();
