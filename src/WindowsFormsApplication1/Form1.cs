@@ -230,7 +230,7 @@ namespace WindowsFormsApplication1
         }
 
         //计算校验和
-        private byte CalcSum(byte[] buff,int len)
+        public static byte CalcSum(byte[] buff,int len)
         {
             int i = 0;
             byte sum = 0;
@@ -253,7 +253,7 @@ namespace WindowsFormsApplication1
                 {
                     // Incoming reports use the same layout as outgoing packets: byte 1 is the
                     // count, data starts at byte 2, byte 63 is the XOR of bytes 0..62.
-                    byte sum = CalcSum2(state.buffer, 63);
+                    byte sum = CalcSum(state.buffer, 63);
                     if (state.buffer[63] != sum)
                     {
                         Console.WriteLine("(state.buffer[63] != sum");
@@ -488,20 +488,6 @@ namespace WindowsFormsApplication1
             {
                 RecvEnd = 0;
             }
-        }
-
-        /// <summary>
-        /// Same XOR as CalcSum, but static so the static read callback can use it.
-        /// </summary>
-        public static byte CalcSum2(byte[] buff, int len)
-        {
-            int i = 0;
-            byte sum = 0;
-            for (i = 0; i < len; i++)
-            {
-                sum = (byte)(sum ^ buff[i]);
-            }
-            return sum;
         }
 
         private const int RECVMAXBUFFSIZE = 1024;

@@ -41,7 +41,7 @@ namespace WindowsFormsApplication1
             packet[0] = 0x01;
             packet[1] = (byte)len;
             Array.Copy(buff, 0, packet, 2, len);
-            packet[63] = Form1.CalcSum2(packet, 63);
+            packet[63] = Form1.CalcSum(packet, 63);
             hidStream.Write(packet, 0, 64);
         }
     }
