@@ -506,37 +506,36 @@ namespace WindowsFormsApplication1
             var reg = new Regex(String.Format("^VID_{0}.PID_{1}", VID, PID), RegexOptions.IgnoreCase);
 
             List<String> comports = new List<String>();
-            RegistryKey rk1 = Registry.LocalMachine;
-            RegistryKey rk2 = rk1.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum");
-            foreach (String s3 in rk2.GetSubKeyNames())
+            RegistryKey enumKey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum");
+            foreach (String enumerator in enumKey.GetSubKeyNames())
             {
-                RegistryKey rk3 = rk2.OpenSubKey(s3);
-                foreach (String s in rk3.GetSubKeyNames())
+                RegistryKey enumeratorKey = enumKey.OpenSubKey(enumerator);
+                foreach (String deviceId in enumeratorKey.GetSubKeyNames())
                 {
-                    if (reg.Match(s).Success)
+                    if (reg.Match(deviceId).Success)
                     {
-                        RegistryKey rk4 = rk3.OpenSubKey(s);
-                        foreach (String s2 in rk4.GetSubKeyNames())
+                        RegistryKey deviceKey = enumeratorKey.OpenSubKey(deviceId);
+                        foreach (String instance in deviceKey.GetSubKeyNames())
                         {
-                            RegistryKey rk5 = rk4.OpenSubKey(s2);
-                            string location = (string)rk5.GetValue("LocationInformation");//LocationInformation 中包含USB ID
-                            RegistryKey rk6 = rk5.OpenSubKey("Device Parameters");
-                            string portName = (string)rk6.GetValue("PortName");
+                            RegistryKey instanceKey = deviceKey.OpenSubKey(instance);
+                            string location = (string)instanceKey.GetValue("LocationInformation");//LocationInformation 中包含USB ID
+                            RegistryKey parametersKey = instanceKey.OpenSubKey("Device Parameters");
+                            string portName = (string)parametersKey.GetValue("PortName");
                             // A port is kept only if the registry names it and it is also
                             // currently present.
                             if (!string.IsNullOrEmpty(portName) && SerialPort.GetPortNames().Contains(portName))
                             {
-                                comports.Add((string)rk6.GetValue("PortName"));
+                                comports.Add((string)parametersKey.GetValue("PortName"));
                             }
-                            rk6.Close();
-                            rk5.Close();
+                            parametersKey.Close();
+                            instanceKey.Close();
                         }
-                        rk4.Close();
+                        deviceKey.Close();
                     }
                 }
-                rk3.Close();
+                enumeratorKey.Close();
            }
-            rk2.Close();
+            enumKey.Close();
             return comports;
         }
 
@@ -576,10 +575,10 @@ namespace WindowsFormsApplication1
 
         private void flushDev()
         {
-            IEnumerable<HidDevice> deviceList1 = new HidDeviceLoader().GetDevices();
+            IEnumerable<HidDevice> hidDevices = new HidDeviceLoader().GetDevices();
             string selected = cbo_hidlist.Text;
             cbo_hidlist.Items.Clear();
-            foreach (var d in deviceList1)
+            foreach (var d in hidDevices)
             {
                 if ((d.ProductID == DEVICE_PID && d.VendorID == DEVICE_VID) || (d.ProductID == 0x201C && d.VendorID == 0x6352))
                 {
