@@ -525,7 +525,7 @@ namespace WindowsFormsApplication1
                             // currently present.
                             if (!string.IsNullOrEmpty(portName) && SerialPort.GetPortNames().Contains(portName))
                             {
-                                comports.Add((string)parametersKey.GetValue("PortName"));
+                                comports.Add(portName);
                             }
                             parametersKey.Close();
                             instanceKey.Close();
